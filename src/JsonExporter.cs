@@ -9,6 +9,7 @@ using Zenranix.Modeler.Core;
 using Zenranix.Modeler.Storage;
 using Zenranix.Modeler.Utility;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Zenranix.Mpr2Json
 {
@@ -64,6 +65,10 @@ namespace Zenranix.Mpr2Json
 			// array lists parents before the document.
 			var containers = CollectStorageContainers( document.StorageContainer, new List<IStorageUnit>() ).ToList();
 
+			// Written first, so that a document without code generation leaves no file behind.
+			var documentObject = new JTokenWriter();
+			document.WriteSdkObject( Database.TypeCache, documentObject, false );
+
 			string folder = Path.Combine( outputDir, document.GetModule().Name );
 			this.fileSystem.CreateDirectory( folder );
 			// Documents with the same name in one module resolve to the same file path.
@@ -78,7 +83,7 @@ namespace Zenranix.Mpr2Json
 				// The array holds every container object and then the document as its last
 				// element.
 				containers.ForEach( unit => unit.WriteSdkObject( Database.TypeCache, writer, false ) );
-				document.WriteSdkObject( Database.TypeCache, writer, false );
+				documentObject.Token.WriteTo( writer );
 
 				writer.WriteEndArray();
 			}
