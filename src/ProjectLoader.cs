@@ -36,10 +36,9 @@ namespace Zenranix.Mpr2Json
 				var project = Database.Do( mprFilePath, false, db => db.Load<Project>() );
 				// Upgrades the loaded model to this modeler's version. A false result aborts the
 				// load.
-				var converted = project.ConvertProject( mprFilePath, ConversionMode.Automatic );
-				if( !converted )
+				if( !project.ConvertProject( mprFilePath, ConversionMode.Automatic ) )
 				{
-					throw new BuildException( $"The project could not be converted" );
+					throw new BuildException( "The project could not be converted" );
 				}
 				return project;
 			}
